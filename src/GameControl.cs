@@ -87,6 +87,18 @@ public class GameControl : MonoBehaviour
     }
 
     /// <summary>
+    /// Tilt steers by the device's tilt times tiltsens; the wheel steers by its turn, half a
+    /// circle either way giving full lock. The buttons set steerInput themselves.
+    /// </summary>
+    void Update()
+    {
+        if (Constants.tiltcontrol)
+            vehiclecontrols.steerInput = Mathf.Clamp(Input.acceleration.x * PlayerPrefs.GetFloat("tiltsens"), -1f, 1f);
+        else if (Constants.steercontrol)
+            vehiclecontrols.steerInput = -Mathf.DeltaAngle(0f, steerWheelUI.transform.eulerAngles.z) / 180f;
+    }
+
+    /// <summary>
     /// The vehicle must have children named exactly backlights and carsignals, or the lookup
     /// throws. Input calls need this to have run first.
     /// </summary>
@@ -305,8 +317,8 @@ public class GameControl : MonoBehaviour
         sound.ButtonClickSound();
         Time.timeScale = 1f;
         // Undoes the levelno increment from LevelComplete so the reload replays the finished
-        // level. After a wrap from 10 to 1 this gives 0.
-        PlayerPrefs.SetInt("levelno", PlayerPrefs.GetInt("levelno") - 1);
+        // level; 1 means level 10 was finished and wrapped.
+        PlayerPrefs.SetInt("levelno", PlayerPrefs.GetInt("levelno") == 1 ? 10 : PlayerPrefs.GetInt("levelno") - 1);
         Application.LoadLevel(Application.loadedLevel);
     }
 
