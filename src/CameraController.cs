@@ -30,7 +30,7 @@ public class CameraController : MonoBehaviour
 		{
 			// Spins the target around its own position so the follow camera orbits at 35 degrees
 			// per second; it runs until StopAllCoroutines is called or the object is disabled.
-			campositions.transform.GetChild(0).transform.RotateAround(campositions.transform.GetChild(0).transform.position, Vector3.up, 35f * Time.deltaTime);
+			campositions.transform.GetChild(4).transform.RotateAround(campositions.transform.GetChild(4).transform.position, Vector3.up, 35f * Time.deltaTime);
 			yield return null;
 		}
 	}
