@@ -150,14 +150,20 @@ public class StopTests
 		Assert.False(Complete.LevelCompDialog.activeSelf);
 	}
 
-	[Fact]
-	public void Fuel_runs_down_warns_once_a_tank_and_running_out_is_time_up()
+	/// <summary>A level whose tank lasts 10 s, warning at 4 s left, with buttons chosen.</summary>
+	static void SmallTank()
 	{
 		Play.Level(choose: false);
 		Scenes.timer.fullTank = 10f;
 		Scenes.timer.lowFuel = 4f;
 		Control.objectiveok();
 		Control.ButtonControl();
+	}
+
+	[Fact]
+	public void Fuel_runs_down_warns_once_a_tank_and_running_out_is_time_up()
+	{
+		SmallTank();
 		Scenes.Frames(3f);
 		Assert.InRange(Play.Fuel, 0.65f, 0.75f);
 		Scenes.Frames(3.2f);
@@ -171,11 +177,7 @@ public class StopTests
 	[Fact]
 	public void Fuel_refills_by_video_when_one_is_ready_and_at_a_pump()
 	{
-		Play.Level(choose: false);
-		Scenes.timer.fullTank = 10f;
-		Scenes.timer.lowFuel = 4f;
-		Control.objectiveok();
-		Control.ButtonControl();
+		SmallTank();
 		Scenes.Frames(6.2f);
 		Advertisement.ready = false;
 		Control.FuelWatchVideo();
