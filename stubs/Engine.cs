@@ -14,18 +14,10 @@ namespace UnityEngine
 	{
 		public string name;
 
+		/// <summary>Removes a component (the only kind the scripts destroy); a live one gets OnDisable.</summary>
 		public static void Destroy(Object obj)
 		{
-			if (obj is GameObject go)
-			{
-				go.SetActive(false);
-				go.transform.parent = null;
-				foreach (Transform t in go.transform.Subtree())
-				{
-					GameObject.scene.Remove(t.gameObject);
-				}
-			}
-			else if (obj is Component c && c.gameObject.components.Remove(c) && c is MonoBehaviour b && b.isEnabled)
+			if (obj is Component c && c.gameObject.components.Remove(c) && c is MonoBehaviour b && b.isEnabled)
 			{
 				b.SetEnabled(false);
 			}
