@@ -342,7 +342,7 @@ public class BusWorking : MonoBehaviour
 			park3 = false;
 			park4 = false;
 			Debug.Log("completeeeee");
-			StartCoroutine(ParkingBarFillUp());
+			StartCoroutine("ParkingBarFillUp");
 			parkcount = 0;
 		}
 	}
@@ -364,7 +364,7 @@ public class BusWorking : MonoBehaviour
 			park1 = false;
 			// Leaving any corner stops the fill coroutine and resets the bar, so the bus has to
 			// stay put until the bar fills.
-			StopAllCoroutines();
+			StopCoroutine("ParkingBarFillUp");
 			parkingbar.SetActive(value: false);
 			parkingbar.GetComponent<Image>().fillAmount = 0f;
 		}
@@ -372,7 +372,7 @@ public class BusWorking : MonoBehaviour
 		{
 			parkingcomplete = false;
 			park2 = false;
-			StopAllCoroutines();
+			StopCoroutine("ParkingBarFillUp");
 			parkingbar.SetActive(value: false);
 			parkingbar.GetComponent<Image>().fillAmount = 0f;
 		}
@@ -380,7 +380,7 @@ public class BusWorking : MonoBehaviour
 		{
 			parkingcomplete = false;
 			park3 = false;
-			StopAllCoroutines();
+			StopCoroutine("ParkingBarFillUp");
 			parkingbar.SetActive(value: false);
 			parkingbar.GetComponent<Image>().fillAmount = 0f;
 		}
@@ -388,7 +388,7 @@ public class BusWorking : MonoBehaviour
 		{
 			parkingcomplete = false;
 			park4 = false;
-			StopAllCoroutines();
+			StopCoroutine("ParkingBarFillUp");
 			parkingbar.SetActive(value: false);
 			parkingbar.GetComponent<Image>().fillAmount = 0f;
 		}

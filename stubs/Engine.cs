@@ -74,12 +74,12 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 
-		internal void Call(string method, params object[] args)
+		internal object Call(string method, params object[] args)
 		{
 			MethodInfo m = GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-			try { m?.Invoke(this, args); }
-			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+			try { return m?.Invoke(this, args); }
+			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); return null; }
 		}
 	}
 
@@ -146,7 +146,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Component
 	{
-		class Routine { public IEnumerator body; public float wakeAt; public int frame; }
+		class Routine { public IEnumerator body; public string name; public float wakeAt; public int frame; }
 		class Pending { public string method; public float at; public float rate; }
 		readonly List<Routine> routines = new List<Routine>();
 		readonly List<Pending> invokes = new List<Pending>();
@@ -161,9 +161,13 @@ namespace UnityEngine
 			Call("OnDisable");
 		}
 
-		public void StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine) => Run(routine, null);
+		public void StartCoroutine(string methodName) => Run((IEnumerator)Call(methodName), methodName);
+		public void StopCoroutine(string methodName) => routines.RemoveAll(r => r.name == methodName);
+
+		void Run(IEnumerator routine, string name)
 		{
-			Routine r = new Routine { body = routine };
+			Routine r = new Routine { body = routine, name = name };
 			routines.Add(r);
 			Step(r);
 		}
