@@ -134,6 +134,7 @@ public class BusWorking : MonoBehaviour
 		parkingbar.GetComponent<Image>().fillAmount = 0f;
 		parkingbar.SetActive(value: false);
 		parkingcomplete = false;
+		passengerLoaded = false;
 		vehicleControls.SetActive(value: false);
 		camcontrol.SetDoorCam();
 		selectPassengers();
@@ -197,7 +198,8 @@ public class BusWorking : MonoBehaviour
 	private void checkpassengerSitting()
 	{
 		// Runs once a second from the first boarding; the second check keeps an empty bus from
-		// passing as 0 == 0. passengerLoaded then blocks later triggers from boarding anyone else.
+		// passing as 0 == 0. passengerLoaded then blocks later triggers from boarding anyone else
+		// until the next stop is parked.
 		if (passengersTotalCount == passengerSittingCount && passengersTotalCount > 0)
 		{
 			passengersTotalCount = 0;
