@@ -142,7 +142,10 @@ public class LevelSelectionScript : MonoBehaviour
         else
         {
             PlayerPrefs.SetInt("unlocklevelno" + num, 1);
+            selectedLevel.SetActive(false);
             PlayerPrefs.SetInt("levelno", num);
+            selectedLevel = levels.transform.GetChild(num - 1).transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).gameObject;
+            selectedLevel.SetActive(true);
             SetLock();
             StopAllCoroutines();
         }
