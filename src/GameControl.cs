@@ -275,7 +275,7 @@ public class GameControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Mutes everything through AudioListener.volume. Resume and main menu set it back to 1.
+    /// Mutes everything through AudioListener.volume. Resume, restart and main menu set it back to 1.
     /// </summary>
     public void PauseButtonClicked(GameObject obj)
     {
@@ -308,6 +308,7 @@ public class GameControl : MonoBehaviour
         obj.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         sound.ButtonClickSound();
         Time.timeScale = 1f;
+        AudioListener.volume = 1f;
         Application.LoadLevel(Application.loadedLevel);
     }
 

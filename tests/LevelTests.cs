@@ -196,10 +196,10 @@ public class LevelTests
 	public void Restart_menu_next_and_restart_after_completing_load_the_right_level()
 	{
 		Play.Level(levelno: 4);
-		Time.timeScale = 0f;
+		Control.PauseButtonClicked(Play.Button());
 		Control.RestartButtonClicked(Play.Button());
 		Scenes.Frames(0.02f);
-		Assert.True(Time.timeScale == 1f && Scenes.levelManager.transform.GetChild(3).gameObject.activeSelf);
+		Assert.True(Time.timeScale == 1f && AudioListener.volume == 1f && Scenes.levelManager.transform.GetChild(3).gameObject.activeSelf);
 		Time.timeScale = 0f;
 		Control.MainMenuClicked(Play.Button());
 		Assert.Equal((0, 1f), (SceneManager.GetActiveScene().buildIndex, Time.timeScale));
