@@ -60,9 +60,9 @@ public class BusWorking : MonoBehaviour
 		GameControl.BusDoorEvent -= OpenDoor;
 	}
 	
-	private void OpenDoor(bool temp)
+	private void OpenDoor(bool open)
 	{
-		if (temp)
+		if (open)
 		{
 			for (int i = 0; i < doors.transform.childCount; i++)
 			{

@@ -50,7 +50,7 @@ public class GameControl : MonoBehaviour
     public GameObject rateUsDialoge;
    public GameObject busdoorbtn;
 
-    bool temp;
+    bool doorOpen;
     void Start()
     {
         // transmission 1 shows the handbrake and hides the gear panel. Any other value shows the
@@ -482,26 +482,26 @@ public class GameControl : MonoBehaviour
     /// Blinks forever: 0.3 s on, 0.5 s off, then starts itself again. Only StopAllCoroutines ends
     /// it.
     /// </summary>
-    IEnumerator Signalactivated(GameObject temp,GameObject signalbtn)
+    IEnumerator Signalactivated(GameObject lights,GameObject signalbtn)
     {
-        temp.SetActive(true);
+        lights.SetActive(true);
         signalbtn.SetActive(true);
         sound.signalBlinkSounds();
         yield return new WaitForSeconds(0.3f);
-        temp.SetActive(false);
+        lights.SetActive(false);
         signalbtn.SetActive(false);
         yield return new WaitForSeconds(0.5f);
-        StartCoroutine(Signalactivated(temp,signalbtn));
+        StartCoroutine(Signalactivated(lights,signalbtn));
     }
 
     /// <summary>
-    /// door and BusDoorEvent are invoked without a null check, so a subscriber must exist. temp
+    /// door and BusDoorEvent are invoked without a null check, so a subscriber must exist. doorOpen
     /// alternates the open state on each press.
     /// </summary>
     public void BusDoor()
     {
-        temp = !temp;
-        door(temp);
+        doorOpen = !doorOpen;
+        door(doorOpen);
         BusDoorEvent(true);
         busdoorbtn.SetActive(false);
         SpeedUppassengers.SetActive(true);
