@@ -95,7 +95,7 @@ public class BusWorking : MonoBehaviour
 			// Waits about one frame per step; at 0.05 per step an empty bar reaches 0.9 after 18
 			// steps.
 			yield return new WaitForSeconds(0f);
-			if (!(parkingbar.GetComponent<Image>().fillAmount < 0.9f))
+			if (parkingbar.GetComponent<Image>().fillAmount >= 0.9f)
 			{
 				break;
 			}

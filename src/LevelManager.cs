@@ -9,7 +9,7 @@ using System.Collections;
 /// </summary>
 public class LevelManager : MonoBehaviour
 {
-    public static int LevelNumber = 00;
+    public static int LevelNumber = 0;
     public static int LevelTotalCoin;
     public GameObject objectivedialoge;
     public GameObject Civilians;
